@@ -118,7 +118,7 @@ public class Game
             string label = component.gameObject.name + "/" + component.GetType().Name;
             if (component is TMP_Text tmp)
             {
-                Console.WriteLine($"{label}: \"{tmp.text.Replace("\n", " / ")}\" on {tmp.font.name}, drawn: {string.Join(" / ", DrawnLines(tmp))}");
+                Console.WriteLine($"{label}: \"{tmp.text.Replace("\n", " / ")}\" on {tmp.font?.name}, drawn: {string.Join(" / ", DrawnLines(tmp))}");
             }
             else if (component is Text text)
             {

@@ -53,6 +53,7 @@ namespace sellenor.loctabel
 
             // ۳. تنها خواندن فایل‌های حاضر در پوشه و بارگذاری در دیکشنری
             string[] allFiles = Directory.GetFiles(translationFolder, "*.*", SearchOption.TopDirectoryOnly);
+            int loadedCount = 0;
 
             foreach (string filePath in allFiles)
             {
@@ -73,6 +74,7 @@ namespace sellenor.loctabel
                     // whichever Directory.GetFiles lists last wins; the dictionary's
                     // case-insensitive comparer also merges names differing only in case.
                     TranslationFiles[fileNameFull] = content;
+                    loadedCount++;
 
                     Logger.LogInfo("فایل ترجمه با موفقیت بارگذاری شد: " + fileNameFull);
                 }
@@ -83,7 +85,7 @@ namespace sellenor.loctabel
                 }
             }
 
-            Logger.LogInfo(string.Format("تعداد {0} فایل ترجمه آماده تزریق است.", allFiles.Length));
+            Logger.LogInfo(string.Format("تعداد {0} فایل ترجمه آماده تزریق است.", loadedCount));
         }
     }
 

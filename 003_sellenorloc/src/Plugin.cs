@@ -120,6 +120,7 @@ namespace sellenor.loc
     }
 
     // --- پچ پوشش‌دهنده برای متدهای چرخه عمر (fallback برای موارد bypass) ---
+    [HarmonyPatch]
     public static class Patch_Text_Lifecycle
     {
         [HarmonyTargetMethod]
@@ -155,6 +156,7 @@ namespace sellenor.loc
         }
     }
 
+    [HarmonyPatch]
     public static class Patch_TMP_Lifecycle
     {
         [HarmonyTargetMethod]
@@ -190,6 +192,7 @@ namespace sellenor.loc
         }
     }
 
+    [HarmonyPatch]
     public static class Patch_TextMesh_Lifecycle
     {
         [HarmonyTargetMethod]

@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using System.Linq;
+using BepInEx;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Loc = sellenor.loc.Plugin;
+
+public class LocTests
+{
+    [Fact]
+    public void TextSetThroughEachSetterIsReplacedByItsPersianEntry()
+    {
+        var hud = World.Game.Texts.Skip(4).ToArray();
+
+        Assert.Equal("تنظیمات", ((Text)hud[0]).text);
+        Assert.Equal("• خروج", ((TextMeshProUGUI)hud[1]).text);
+        Assert.Equal("Press any key", ((TextMesh)hud[2]).text);
+    }
+
+    [Fact]
+    public void SceneTextIsTranslatedWhenItsComponentIsEnabled()
+    {
+        var menu = World.Game.Texts.Take(4).ToArray();
+
+        Assert.Equal("شروع بازی", ((Text)menu[0]).text);
+        Assert.Equal("تنظیمات", ((TextMeshProUGUI)menu[1]).text);
+        Assert.Equal("سپاس از شما\nبرای بازی", ((TextMeshPro)menu[2]).text);
+        Assert.Equal("خروج", ((TextMesh)menu[3]).text);
+    }
+
+    [Fact]
+    public void FormatStringThatIsAnEntryIsTranslatedInBothForms()
+    {
+        Assert.Equal("مرحله 3", World.Game.LevelText);
+        Assert.Equal("مرحله 4", World.Game.LevelArrayText);
+    }
+
+    [Fact]
+    public void LogTxtAppendsEachTextAndABlankLineBesideThePlugin()
+    {
+        string logFile = Path.Combine(Paths.PluginPath, "log.txt");
+        File.Delete(logFile);
+
+        Loc.Log_txt("first");
+        Loc.Log_txt("second");
+
+        string newLine = Environment.NewLine;
+        Assert.Equal("first" + newLine + newLine + "second" + newLine + newLine, File.ReadAllText(logFile));
+        File.Delete(logFile);
+    }
+}

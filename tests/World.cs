@@ -1,0 +1,49 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The plugins are loaded once per test process, as the example loads them: a second PatchAll would
+// stack every patch again.
+public static class World
+{
+    public static readonly Game Game;
+    public static readonly string Log;
+
+    static World()
+    {
+        var log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            Game = Game.Start();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Log = log.ToString();
+    }
+
+    // Runs the example game in a process of its own, from a copy of this folder whose plugins
+    // folder changePlugins has altered first, and returns what it prints.
+    public static string RunGame(Action<string> changePlugins)
+    {
+        string game = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        foreach (string file in Directory.GetFiles(AppContext.BaseDirectory, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(game, Path.GetRelativePath(AppContext.BaseDirectory, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        changePlugins(Path.Combine(game, "BepInEx", "plugins"));
+        var start = new ProcessStartInfo("dotnet", new[] { Path.Combine(game, "example.dll") }) { RedirectStandardOutput = true };
+        using Process process = Process.Start(start);
+        string output = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        return output;
+    }
+}
