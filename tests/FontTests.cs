@@ -68,6 +68,19 @@ public class FontTests
     }
 
     [Fact]
+    public void SweepLeavesANullFallbackTableAndNeverMakesTheCustomFontItsOwnFallback()
+    {
+        var plugin = Plugin_font.Instance;
+        var bare = TMP_FontAsset.CreateFontAsset(new Font("Bare"));
+        bare.fallbackFontAssetTable = null;
+
+        plugin.ApplyFontToLoadedAssets();
+
+        Assert.Null(bare.fallbackFontAssetTable);
+        Assert.Empty(plugin.CustomTMPFont.fallbackFontAssetTable);
+    }
+
+    [Fact]
     public void MissingFontIsLoggedAndChangesNothing()
     {
         string output = World.RunGame(plugins => File.Delete(Path.Combine(plugins, "font.sellenor")));

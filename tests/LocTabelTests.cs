@@ -16,4 +16,33 @@ public class LocTabelTests
         Assert.Equal(intro, new TextAsset("Welcome.") { name = "Intro.txt" }.text);
         Assert.Contains("تعداد 2 فایل ترجمه آماده تزریق است.", World.Log);
     }
+
+    [Fact]
+    public void OnlySellenorTxtCsvAndSrtFilesLoad()
+    {
+        string output = World.RunGame(plugins =>
+        {
+            File.WriteAllText(Path.Combine(plugins, "sellenor", "Notes.json"), "یادداشت");
+            File.WriteAllText(Path.Combine(plugins, "sellenor", "Credits.csv"), "سازندگان");
+            File.WriteAllText(Path.Combine(plugins, "sellenor", "Menu.sellenor"), "منو");
+        });
+
+        Assert.Contains("TextAsset Notes: Patch notes.", output);
+        Assert.Contains("تعداد 4 فایل ترجمه آماده تزریق است.", output);
+    }
+
+    [Fact]
+    public void MissingFolderIsCreatedAndChangesNoAsset()
+    {
+        string folder = null;
+        string output = World.RunGame(plugins =>
+        {
+            folder = Path.Combine(plugins, "sellenor");
+            Directory.Delete(folder, true);
+        });
+
+        Assert.True(Directory.Exists(folder));
+        Assert.Contains("[Warning:sellenor Localization Tabel Text replacer]", output);
+        Assert.Contains("TextAsset Intro: Welcome to the game.", output);
+    }
 }

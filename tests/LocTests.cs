@@ -39,6 +39,15 @@ public class LocTests
     }
 
     [Fact]
+    public void ProcessTextIgnoresCaseAndSpaceOnAHitAndReturnsAnythingElseAsGiven()
+    {
+        Assert.Equal("شروع بازی", Loc.ProcessText("\tstart GAME  "));
+        Assert.Equal("  Press any key ", Loc.ProcessText("  Press any key "));
+        Assert.Null(Loc.ProcessText(null));
+        Assert.Equal("", Loc.ProcessText(""));
+    }
+
+    [Fact]
     public void LogTxtAppendsEachTextAndABlankLineBesideThePlugin()
     {
         string logFile = Path.Combine(Paths.PluginPath, "log.txt");
