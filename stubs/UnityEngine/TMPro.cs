@@ -13,7 +13,6 @@ namespace TMPro
 
     public enum TMP_VertexDataUpdateFlags
     {
-        None,
         Vertices
     }
 
