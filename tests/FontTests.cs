@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class FontTests
+public class FontTests : WorldTests
 {
     [Fact]
     public void EveryTextGetsTheCustomFontWhichIsTheOnlyFallback()

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Xunit;
 using Loc = sellenor.loc.Plugin;
 
-public class LocTests
+public class LocTests : WorldTests
 {
     [Fact]
     public void TextSetThroughEachSetterIsReplacedByItsPersianEntry()

@@ -47,3 +47,13 @@ public static class World
         return output;
     }
 }
+
+// The plugins' types bind only once the chainloader has loaded them, so a test class that names
+// them starts the world before its tests run.
+public abstract class WorldTests
+{
+    protected WorldTests()
+    {
+        Assert.NotNull(World.Game);
+    }
+}
