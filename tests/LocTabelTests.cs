@@ -34,14 +34,10 @@ public class LocTabelTests
     [Fact]
     public void MissingFolderIsCreatedAndChangesNoAsset()
     {
-        string folder = null;
-        string output = World.RunGame(plugins =>
-        {
-            folder = Path.Combine(plugins, "sellenor");
-            Directory.Delete(folder, true);
-        });
+        string output = World.RunGame(
+            plugins => Directory.Delete(Path.Combine(plugins, "sellenor"), true),
+            plugins => Assert.True(Directory.Exists(Path.Combine(plugins, "sellenor"))));
 
-        Assert.True(Directory.Exists(folder));
         Assert.Contains("[Warning:sellenor Localization Tabel Text replacer]", output);
         Assert.Contains("TextAsset Intro: Welcome to the game.", output);
     }

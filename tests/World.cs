@@ -29,8 +29,9 @@ public static class World
     }
 
     // Runs the example game in a process of its own, from a copy of this folder whose plugins
-    // folder changePlugins has altered first, and returns what it prints.
-    public static string RunGame(Action<string> changePlugins)
+    // folder changePlugins has altered first, hands that folder to checkPlugins after the run,
+    // and returns what the game prints.
+    public static string RunGame(Action<string> changePlugins, Action<string> checkPlugins = null)
     {
         string game = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         foreach (string file in Directory.GetFiles(AppContext.BaseDirectory, "*", SearchOption.AllDirectories))
@@ -39,11 +40,14 @@ public static class World
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
             File.Copy(file, copy);
         }
-        changePlugins(Path.Combine(game, "BepInEx", "plugins"));
+        string plugins = Path.Combine(game, "BepInEx", "plugins");
+        changePlugins(plugins);
         var start = new ProcessStartInfo("dotnet", new[] { Path.Combine(game, "example.dll") }) { RedirectStandardOutput = true };
         using Process process = Process.Start(start);
         string output = process.StandardOutput.ReadToEnd();
         process.WaitForExit();
+        checkPlugins?.Invoke(plugins);
+        Directory.Delete(game, true);
         return output;
     }
 }
