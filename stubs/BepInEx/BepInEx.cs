@@ -43,7 +43,7 @@ namespace BepInEx.Logging
 {
     public class ManualLogSource
     {
-        public string SourceName { get; }
+        private readonly string SourceName;
 
         public ManualLogSource(string sourceName)
         {
