@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using BepInEx;
 using TMPro;
 using UnityEngine;
@@ -18,6 +20,28 @@ public class LocTests : WorldTests
         Assert.Equal("تنظیمات", ((Text)hud[0]).text);
         Assert.Equal("• خروج", ((TextMeshProUGUI)hud[1]).text);
         Assert.Equal("Press any key", ((TextMesh)hud[2]).text);
+    }
+
+    [Fact]
+    public void TableWithABulletEntryBeforeItsPlainFormLoadsAndKeepsTheFirstEntryForEachKey()
+    {
+        string output = World.RunGame(plugins =>
+        {
+            WriteTable(Path.Combine(plugins, "te.sellenor"), "• Quit", "Quit", "Options");
+            WriteTable(Path.Combine(plugins, "tf.sellenor"), "• بستن", "خروج", "تنظیمات");
+        });
+
+        Assert.DoesNotContain("[Error", output);
+        Assert.Contains("Menu/TextMesh: \"خروج\"", output);
+        Assert.Contains("Hud/TextMeshProUGUI: \"• بستن\"", output);
+    }
+
+    static void WriteTable(string file, params string[] entries)
+    {
+        using Aes aes = Aes.Create();
+        aes.Key = Encoding.UTF8.GetBytes("PLACEHOLDER_KEY_0000000000000000");
+        byte[] table = aes.EncryptEcb(Encoding.UTF8.GetBytes(string.Join("ءءءءء", entries)), PaddingMode.PKCS7);
+        File.WriteAllText(file, Convert.ToBase64String(table));
     }
 
     [Fact]

@@ -36,7 +36,8 @@ namespace sellenor.loc
                 if (!dic.ContainsKey(En[i].ToLower())) {
                     dic.Add(En[i].ToLower(), Fa[i]);
                     // The bullet variant lets list lines such as "• Options" match after trimming.
-                    dic.Add("• "+En[i].ToLower(), "• "+Fa[i]);
+                    if (!dic.ContainsKey("• "+En[i].ToLower()))
+                        dic.Add("• "+En[i].ToLower(), "• "+Fa[i]);
                 }
                     
             }
