@@ -99,13 +99,11 @@ namespace sellenor.loctabel
             // text in __result.
             if (__instance == null || string.IsNullOrEmpty(__instance.name)) return;
 
-            string uniqueKey = __instance.name;
-
             // Lookup uses only the asset name, so the name must match a file name with or without
             // its extension.
-            if (Plugin.TranslationFiles.TryGetValue(uniqueKey, out string dictMonoOutput))
+            if (Plugin.TranslationFiles.TryGetValue(__instance.name, out string translatedText))
             {
-                __result = dictMonoOutput;
+                __result = translatedText;
                 return;
             }
         }
