@@ -28,30 +28,30 @@ namespace sellenor.linefixer
             FixTMPLines(__instance);
         }
 
-        public static void FixTMPLines(TMP_Text __instance)
+        public static void FixTMPLines(TMP_Text text)
         {
-            if (__instance == null || __instance.textInfo == null) return;
+            if (text == null || text.textInfo == null) return;
 
-            int lineCount = __instance.textInfo.lineCount;
+            int lineCount = text.textInfo.lineCount;
             // A single line has nothing to reorder.
             if (lineCount <= 1) return;
 
-            int charCount = __instance.textInfo.characterCount;
+            int charCount = text.textInfo.characterCount;
             for (int i = 0; i < charCount; i++)
             {
-                TMP_CharacterInfo charInfo = __instance.textInfo.characterInfo[i];
+                TMP_CharacterInfo charInfo = text.textInfo.characterInfo[i];
                 // Invisible characters have no quad to move.
                 if (!charInfo.isVisible) continue;
 
                 int lineIndex = charInfo.lineNumber;
-                float currentBaseline = __instance.textInfo.lineInfo[lineIndex].baseline;
-                float targetBaseline = __instance.textInfo.lineInfo[lineCount - 1 - lineIndex].baseline;
+                float currentBaseline = text.textInfo.lineInfo[lineIndex].baseline;
+                float targetBaseline = text.textInfo.lineInfo[lineCount - 1 - lineIndex].baseline;
                 float yShift = targetBaseline - currentBaseline;
 
                 int vertexIndex = charInfo.vertexIndex;
                 int materialIndex = charInfo.materialReferenceIndex;
 
-                Vector3[] vertices = __instance.textInfo.meshInfo[materialIndex].vertices;
+                Vector3[] vertices = text.textInfo.meshInfo[materialIndex].vertices;
                 // Each visible character is a quad of four vertices starting at vertexIndex, in
                 // the mesh of its material.
                 vertices[vertexIndex + 0].y += yShift;
@@ -61,7 +61,7 @@ namespace sellenor.linefixer
             }
 
             // Pushes the edited vertices to the mesh; without this the shift is not shown.
-            __instance.UpdateVertexData(TMP_VertexDataUpdateFlags.Vertices);
+            text.UpdateVertexData(TMP_VertexDataUpdateFlags.Vertices);
         }
     }
 
